@@ -65,6 +65,8 @@ public class GameManager : MonoBehaviour
 
     public string difficultyLevel;
 
+    public string nextLevelName;
+
     public Image[] shellsArr;
 
     public Image[] hits;
@@ -144,7 +146,7 @@ public class GameManager : MonoBehaviour
 
     private static GameManager _instance;
 
-    private int currentSpawnHouse = 0;
+    public int currentSpawnHouse = 0;
 
     private int randomSpawnHouse;
 
@@ -194,7 +196,7 @@ public class GameManager : MonoBehaviour
 
     static int countForChartboost = 0;
 
-    private int lastActivatedTrap;
+    public int lastActivatedTrap;
 
     public GameObject brokenPigeon;
 
@@ -818,7 +820,7 @@ public class GameManager : MonoBehaviour
 
 
 
-    IEnumerator StartSpawningPigeonsSurvival()
+    public IEnumerator StartSpawningPigeonsSurvival()
     {
         yield return new WaitForSeconds(4f);
         while (true)
@@ -964,7 +966,7 @@ public class GameManager : MonoBehaviour
 
     }
 
-    IEnumerator DisableAndEnableScript()
+    public IEnumerator DisableAndEnableScript()
     {
         mspFps.GetComponentInChildren<GyroAccel>().enabled = false;
         yield return new WaitForSeconds(1);
@@ -978,7 +980,7 @@ public class GameManager : MonoBehaviour
         mspFps.enabled = true;
     }
 
-    private void ResetOtherPlayersScore()
+    public void ResetOtherPlayersScore()
     {
         foreach (var opponent in opponents)
         {

@@ -622,3 +622,83 @@ public class TerrainRand : MonoBehaviour
     public float randomRotationY;
     public float randomRotationZ;
 }
+
+/// <summary>
+/// Touch and sensor control owned by MSPFps: screen size, the finger slide, the device sensors and
+/// the crosshair.
+/// </summary>
+[System.Serializable]
+public class MSP
+{
+    public enum GyroAccel
+    {
+        Accelero, Gyro
+    }
+
+    public GyroAccel AccelGyroCtrl;
+    public Texture[] LifeCounterGUI = new Texture[0];
+    public bool HideCrossHair;
+    public bool AimPos;
+    public float DPI;
+    public Vector2 HalfScreen;
+    public Vector2 HUDPosition;
+    public Vector2 ScreenSize;
+    public Vector2 Window1InputPad;
+    public Vector2 Window2InputSlide;
+    public Quaternion GyroCoord;
+    public Vector2 Acceleration;
+
+    public void InitControl()
+    {
+        ScreenSize = new Vector2(Screen.width, Screen.height);
+        HalfScreen = ScreenSize / 2;
+        // Screen.dpi is 0 when the platform cannot report it; 1.6 then stands for 160 dpi.
+        DPI = Screen.dpi / 100;
+        if (DPI == 0)
+        {
+            DPI = 1.6f;
+        }
+    }
+
+    public void Command()
+    {
+        // When several fingers touch, the last touch in the list decides the slide for this frame.
+        foreach (Touch t in Input.touches)
+        {
+            if (t.phase == TouchPhase.Moved)
+            {
+                Window2InputSlide = t.deltaPosition * Time.smoothDeltaTime;
+            }
+            else if (t.phase == TouchPhase.Stationary || t.phase == TouchPhase.Ended)
+            {
+                Window2InputSlide = Vector2.zero;
+            }
+        }
+        Acceleration = Input.acceleration;
+        GyroCoord = Input.gyro.attitude;
+    }
+
+    public void OnGUIComponents()
+    {
+        if (HideCrossHair || GameManager.instance.hideCrossHair)
+        {
+            return;
+        }
+        // Centred on the screen and moved by HUDPosition; GUI y grows downward.
+        float size = ScreenSize.y / 10 * GameManager.instance.CrossHSizeCorrector;
+        GUI.DrawTexture(new Rect(HalfScreen.x + HUDPosition.x - size / 2, HalfScreen.y + HUDPosition.y - size / 2, size, size), GameManager.instance.CrossHairGui);
+    }
+}
+
+/// <summary>
+/// The stand the targets measure their distance to.
+/// </summary>
+public class TargetSocle : MonoBehaviour
+{
+    public static GameObject target;
+
+    void Awake()
+    {
+        target = gameObject;
+    }
+}

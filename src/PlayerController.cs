@@ -24,7 +24,7 @@ public class PlayerController : MonoBehaviour
     public Vector2 ScreenSize;
     public int shotsFired;
 
-    GameManager2 gameManager;
+    GameManager gameManager;
 
     RaycastHit hit;
     public int bulletperClip;
@@ -35,7 +35,7 @@ public class PlayerController : MonoBehaviour
 
     void Start()
     {
-        gameManager = GameObject.Find("Managers").GetComponent<GameManager2>();
+        gameManager = GameObject.Find("Managers").GetComponent<GameManager>();
         ScreenSize = new Vector2(Screen.width, Screen.height);
         HalfScreen = ScreenSize / 2;
     }
@@ -48,7 +48,7 @@ public class PlayerController : MonoBehaviour
         {
             shotgunSound.Play();
             bulletinMagasine--;
-            if (GameManager2.instance.gameType == GameManager2.GameType.Survival)
+            if (GameManager.instance.gameType == GameManager.GameType.Survival)
             {
                 // Survival marks shells by currentBullet, so it must be below the length of
                 // shellsArr; the fifth shot (index 4) starts the reload.
@@ -59,7 +59,7 @@ public class PlayerController : MonoBehaviour
                 }
             }
             currentBullet++;
-            if (GameManager2.instance.gameType != GameManager2.GameType.Survival)
+            if (GameManager.instance.gameType != GameManager.GameType.Survival)
             {
                 // Other modes hold two shells and blank them from the right: shell 1 on the first
                 // shot, shell 0 on the second.
@@ -107,9 +107,9 @@ public class PlayerController : MonoBehaviour
                         {
                             OnHitTrigger();
                         }
-                        if (GameManager2.instance.gameType == GameManager2.GameType.Pigion ||
-                            GameManager2.instance.gameType == GameManager2.GameType.Skeet ||
-                            GameManager2.instance.gameType == GameManager2.GameType.Rabbit)
+                        if (GameManager.instance.gameType == GameManager.GameType.Clay ||
+                            GameManager.instance.gameType == GameManager.GameType.Skeet ||
+                            GameManager.instance.gameType == GameManager.GameType.Rabbit)
                         {
                             if (OnShotTrigger != null)
                             {
@@ -118,14 +118,14 @@ public class PlayerController : MonoBehaviour
                         
                         }
 
-                        if (GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap ||
-                            GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+                        if (GameManager.instance.gameType == GameManager.GameType.Clay2 ||
+                            GameManager.instance.gameType == GameManager.GameType.Skeet2)
                         {
                             shotsFired += 1;
-                            GameManager2.instance.doubleClaycount += 1;
+                            GameManager.instance.doubleClaycount += 1;
                             // In double modes the event fires on every second hit, once both clays
                             // of a pair are down.
-                            if (GameManager2.instance.doubleClaycount % 2 == 0)
+                            if (GameManager.instance.doubleClaycount % 2 == 0)
                             {
                                 if (OnShotTriggerDouble != null)
                                 {

@@ -153,14 +153,14 @@ public class TrapHouse : MonoBehaviour
 			var randomX = Random.Range(-clayTargets[randomTarget].minXAngle, clayTargets[randomTarget].maxXAngle);
 			var randomY = Random.Range(clayTargets[randomTarget].minYAngle, clayTargets[randomTarget].maxYAngle);
 
-			switch (GameManager2.instance.gameType)
+			switch (GameManager.instance.gameType)
 			{
-				case GameManager2.GameType.Standard:
+				case GameManager.GameType.Clay:
 					// This uses the prefab's own forward, not the launcher's, so turning the trap
 					// house does not change where this throw goes.
 					pigionClone.GetComponent<Rigidbody>().AddForce(pigeon.gameObject.transform.forward * clayTargets[randomTarget].throwForce + new Vector3(randomX, randomY, 0), ForceMode.Impulse);
 					break;
-				case GameManager2.GameType.Rabbit:
+				case GameManager.GameType.Rabbit:
 					pigionClone.GetComponent<Rigidbody>().AddForce(trapHouse.forward * clayTargets[randomTarget].throwForce + new Vector3(0, randomY, randomX), ForceMode.Impulse);
 					break;
 			}

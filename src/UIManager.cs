@@ -92,7 +92,7 @@ public class UIManager : MonoBehaviour
     {
         gameTypeTxt.text = PersistentData.instance.gameType + " " + PersistentData.instance.difficultyLevel;
         // The tutorial runs only once per install and never in Survival; ShowTut writes the key.
-        if (GameManager2.instance.gameType != GameManager2.GameType.Survival && !PlayerPrefs.HasKey("showTut")) {
+        if (GameManager.instance.gameType != GameManager.GameType.Survival && !PlayerPrefs.HasKey("showTut")) {
             StartCoroutine(ShowTut());
         }
     }
@@ -113,9 +113,9 @@ public class UIManager : MonoBehaviour
 
     public void UpdateHitPanel()
     {
-        if (GameManager2.instance.gameType == GameManager2.GameType.Normal ||
-           GameManager2.instance.gameType == GameManager2.GameType.Rabbit ||
-           GameManager2.instance.gameType == GameManager2.GameType.Skeet)
+        if (GameManager.instance.gameType == GameManager.GameType.Clay ||
+           GameManager.instance.gameType == GameManager.GameType.Rabbit ||
+           GameManager.instance.gameType == GameManager.GameType.Skeet)
 
         {
             // A bulletinMagasine of 1 scores a full hit worth 2, and 0 scores a half hit worth 1.
@@ -123,43 +123,43 @@ public class UIManager : MonoBehaviour
             if (playerController.bulletinMagasine == 1)
             {
                 // roundNumber is 1-based here, so round 1 writes hits[0].
-                hits[GameManager2.instance.roundNumber - 1].sprite = fullHit;
-                GameManager2.instance.playerScore += 2;
+                hits[GameManager.instance.roundNumber - 1].sprite = fullHit;
+                GameManager.instance.playerScore += 2;
 
             }
             else if (playerController.bulletinMagasine == 0)
             {
-                hits[GameManager2.instance.roundNumber - 1].sprite = halfHit;
-                GameManager2.instance.playerScore += 1;
+                hits[GameManager.instance.roundNumber - 1].sprite = halfHit;
+                GameManager.instance.playerScore += 1;
             }
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap ||
-           GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+        if (GameManager.instance.gameType == GameManager.GameType.Clay2 ||
+           GameManager.instance.gameType == GameManager.GameType.Skeet2)
 
         {
             // Double modes mark one slot per shot fired, not per round.
             hits[playerController.shotsFired].sprite = fullHit;
-            GameManager2.instance.playerScore += 2;
+            GameManager.instance.playerScore += 2;
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Survival)
+        if (GameManager.instance.gameType == GameManager.GameType.Survival)
         {
             // Each Survival hit is worth 20.
-            GameManager2.instance.playerScore += 20;
-            GameManager2.instance.shothsInARow += 1;
+            GameManager.instance.playerScore += 20;
+            GameManager.instance.shothsInARow += 1;
 
             // Every fifth hit in a row erases the newest miss marker and adds 10. For example, a
             // 5th straight hit with 2 misses clears hits[1], leaves 1 miss and adds 30 in total.
-            if (GameManager2.instance.shothsInARow % 5 == 0 && nextShotEvent.totalMisses >= 1)
+            if (GameManager.instance.shothsInARow % 5 == 0 && nextShotEvent.totalMisses >= 1)
             {
                 hits[nextShotEvent.totalMisses - 1].sprite = emptyHit;
                 nextShotEvent.totalMisses -= 1;
-                GameManager2.instance.playerScore += 10;
+                GameManager.instance.playerScore += 10;
             }
         }
 
-        scoreTxt.text = GameManager2.instance.playerScore.ToString();
+        scoreTxt.text = GameManager.instance.playerScore.ToString();
 
     }
 
@@ -189,12 +189,12 @@ public class UIManager : MonoBehaviour
         pauseMenu.blocksRaycasts = true;
         crossHairPanel.alpha = 0;
         pauseMenu.alpha = 1f;
-        GameManager2.instance.isPaused = true;
+        GameManager.instance.isPaused = true;
     }
 
     public void ContinueAfterPause()
     {
-        GameManager2.instance.isPaused = false;
+        GameManager.instance.isPaused = false;
         Time.timeScale = 1;
         crossHairPanel.alpha = 1f;
         pauseMenu.alpha = 0;
@@ -214,7 +214,7 @@ public class UIManager : MonoBehaviour
         // This uses scaled time, so it waits longer if the game is paused.
         yield return new WaitForSeconds(0.2f);
 
-        if (GameManager2.instance.playerScore >= 1000)
+        if (GameManager.instance.playerScore >= 1000)
         {
             // The local flag is written only when the report callback runs, whatever its success
             // value.
@@ -236,7 +236,7 @@ public class UIManager : MonoBehaviour
         finalPanelLoose.alpha = 1;
         finalPanelLoose.blocksRaycasts = true;
 
-        TextFinalGame.text = "Score : " + GameManager2.instance.playerScore.ToString();
+        TextFinalGame.text = "Score : " + GameManager.instance.playerScore.ToString();
 
         yield return null;
     }
@@ -253,24 +253,24 @@ public class UIManager : MonoBehaviour
         continueHolder.blocksRaycasts = true;
 
         // The station index advances first, so it points at the station being moved to.
-        GameManager2.instance.currentPosition += 1;
+        GameManager.instance.currentPosition += 1;
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Normal || GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap)
+        if (GameManager.instance.gameType == GameManager.GameType.Clay || GameManager.instance.gameType == GameManager.GameType.Clay2)
         {
             // Trap and Double Trap use stations 0 to 4; after the fifth the player stays put.
-            if (GameManager2.instance.currentPosition < 5)
+            if (GameManager.instance.currentPosition < 5)
             {
                 // The move is awaited before the half-second pause.
-                yield return StartCoroutine(GameManager2.instance.MoveToNextPosition(GameManager2.instance.shootingPos[GameManager2.instance.currentPosition].transform));
+                yield return StartCoroutine(GameManager.instance.MoveToNextPosition(GameManager.instance.shootingPos[GameManager.instance.currentPosition].transform));
             }
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Skeet || GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+        if (GameManager.instance.gameType == GameManager.GameType.Skeet || GameManager.instance.gameType == GameManager.GameType.Skeet2)
         {
             // Skeet and Double Skeet use stations 0 to 6. Rabbit never moves here.
-            if (GameManager2.instance.currentPosition < 7)
+            if (GameManager.instance.currentPosition < 7)
             {
-                yield return StartCoroutine(GameManager2.instance.MoveToNextPosition(GameManager2.instance.shootingPos[GameManager2.instance.currentPosition].transform));
+                yield return StartCoroutine(GameManager.instance.MoveToNextPosition(GameManager.instance.shootingPos[GameManager.instance.currentPosition].transform));
             }
         }
 
@@ -312,24 +312,24 @@ public class UIManager : MonoBehaviour
 
     public void ContinueBtn()
     {
-        if (GameManager2.instance.gameType == GameManager2.GameType.Normal ||
-            GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap ||
-            GameManager2.instance.gameType == GameManager2.GameType.Rabbit)
+        if (GameManager.instance.gameType == GameManager.GameType.Clay ||
+            GameManager.instance.gameType == GameManager.GameType.Clay2 ||
+            GameManager.instance.gameType == GameManager.GameType.Rabbit)
 
         {
             // Round 25 ends Normal, Double Trap and Rabbit tournaments. Earlier rounds fall
             // through to the resume steps at the bottom.
-            if (GameManager2.instance.roundNumber == 25)
+            if (GameManager.instance.roundNumber == 25)
             {
                 continueHolder.alpha = 0;
                 continueHolder.blocksRaycasts = false;
 
                 // A tie with the highest score counts as first place.
-                if (GameManager2.instance.playerScore >= GameManager2.instance.ReturnHighestScore())
+                if (GameManager.instance.playerScore >= GameManager.instance.ReturnHighestScore())
                 {
-                    if (GameManager2.instance.gameType == GameManager2.GameType.Normal)
+                    if (GameManager.instance.gameType == GameManager.GameType.Clay)
                     {
-                        switch (GameManager2.instance.difficultyLevel)
+                        switch (GameManager.instance.difficultyLevel)
                         {
                             case "Bronze":
 
@@ -363,9 +363,9 @@ public class UIManager : MonoBehaviour
 
                     }
 
-                    if (GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap)
+                    if (GameManager.instance.gameType == GameManager.GameType.Clay2)
                     {
-                        switch (GameManager2.instance.difficultyLevel)
+                        switch (GameManager.instance.difficultyLevel)
                         {
                             case "Bronze":
                                 PlayerPrefs.SetInt("ClayDoubleSilver", 1);
@@ -389,9 +389,9 @@ public class UIManager : MonoBehaviour
 
                     }
 
-                    if (GameManager2.instance.gameType == GameManager2.GameType.Rabbit)
+                    if (GameManager.instance.gameType == GameManager.GameType.Rabbit)
                     {
-                        switch (GameManager2.instance.difficultyLevel)
+                        switch (GameManager.instance.difficultyLevel)
                         {
                             case "Bronze":
                                 PlayerPrefs.SetInt("RabbitsSilver", 1);
@@ -429,10 +429,10 @@ public class UIManager : MonoBehaviour
                     panelScoresMiddle.alpha = 0;
                     middlePanelFinalGame.alpha = 1;
 
-                    if (GameManager2.instance.difficultyLevel == "Bronze" || GameManager2.instance.difficultyLevel == "Silver")
-                        TextFinalGame.text = "Congratulations, you won " + GameManager2.instance.difficultyLevel + " medal! \r\n" + GameManager2.instance.nextLevelName + " tournament unlocked";
+                    if (GameManager.instance.difficultyLevel == "Bronze" || GameManager.instance.difficultyLevel == "Silver")
+                        TextFinalGame.text = "Congratulations, you won " + GameManager.instance.difficultyLevel + " medal! \r\n" + GameManager.instance.nextLevelName + " tournament unlocked";
                     else
-                        TextFinalGame.text = "Congratulations, you won " + GameManager2.instance.difficultyLevel + " medal! ";
+                        TextFinalGame.text = "Congratulations, you won " + GameManager.instance.difficultyLevel + " medal! ";
                     // Returning keeps the final panel on screen and skips the resume steps below.
                     return;
                 }
@@ -456,21 +456,21 @@ public class UIManager : MonoBehaviour
             }
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Skeet || GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+        if (GameManager.instance.gameType == GameManager.GameType.Skeet || GameManager.instance.gameType == GameManager.GameType.Skeet2)
         {
 
             // Round 35 ends Skeet and Double Skeet tournaments.
-            if (GameManager2.instance.roundNumber == 35)
+            if (GameManager.instance.roundNumber == 35)
             {
                 continueHolder.alpha = 0;
                 continueHolder.blocksRaycasts = false;
 
-                if (GameManager2.instance.playerScore >= GameManager2.instance.ReturnHighestScore())
+                if (GameManager.instance.playerScore >= GameManager.instance.ReturnHighestScore())
                 {
 
-                    if (GameManager2.instance.gameType == GameManager2.GameType.Skeet)
+                    if (GameManager.instance.gameType == GameManager.GameType.Skeet)
                     {
-                        switch (GameManager2.instance.difficultyLevel)
+                        switch (GameManager.instance.difficultyLevel)
                         {
                             case "Bronze":
                                 PlayerPrefs.SetInt("SkeetSilver", 1);
@@ -494,9 +494,9 @@ public class UIManager : MonoBehaviour
 
                     }
 
-                    if (GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+                    if (GameManager.instance.gameType == GameManager.GameType.Skeet2)
                     {
-                        switch (GameManager2.instance.difficultyLevel)
+                        switch (GameManager.instance.difficultyLevel)
                         {
                             case "Bronze":
                                 PlayerPrefs.SetInt("SkeetDoubleSilver", 1);
@@ -531,10 +531,10 @@ public class UIManager : MonoBehaviour
                     panelScoresMiddle.alpha = 0;
                     middlePanelFinalGame.alpha = 1;
 
-                    if (GameManager2.instance.difficultyLevel == "Bronze" || GameManager2.instance.difficultyLevel == "Silver")
-                        TextFinalGame.text = "Congratulations, you won " + GameManager2.instance.difficultyLevel + " medal! \r\n" + GameManager2.instance.nextLevelName + " tournament unlocked";
+                    if (GameManager.instance.difficultyLevel == "Bronze" || GameManager.instance.difficultyLevel == "Silver")
+                        TextFinalGame.text = "Congratulations, you won " + GameManager.instance.difficultyLevel + " medal! \r\n" + GameManager.instance.nextLevelName + " tournament unlocked";
                     else
-                        TextFinalGame.text = "Congratulations, you won " + GameManager2.instance.difficultyLevel + " medal! ";
+                        TextFinalGame.text = "Congratulations, you won " + GameManager.instance.difficultyLevel + " medal! ";
                     return;
                 }
                 else
@@ -573,31 +573,31 @@ public class UIManager : MonoBehaviour
         // Clearing this re-enables the pause menu.
         panelOpen = false;
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Normal || GameManager2.instance.gameType == GameManager2.GameType.DoubleTrap)
+        if (GameManager.instance.gameType == GameManager.GameType.Clay || GameManager.instance.gameType == GameManager.GameType.Clay2)
         {
             playerController.shotsFired = 0;
-            StartCoroutine(GameManager2.instance.MoveToNextPosition(GameManager2.instance.shootingPos[0].transform));
+            StartCoroutine(GameManager.instance.MoveToNextPosition(GameManager.instance.shootingPos[0].transform));
             RotationsManager.instance.ChangetRotClay();
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Skeet || GameManager2.instance.gameType == GameManager2.GameType.DoubleSkeet)
+        if (GameManager.instance.gameType == GameManager.GameType.Skeet || GameManager.instance.gameType == GameManager.GameType.Skeet2)
         {
-            StartCoroutine(GameManager2.instance.MoveToNextPosition(GameManager2.instance.shootingPos[0].transform));
+            StartCoroutine(GameManager.instance.MoveToNextPosition(GameManager.instance.shootingPos[0].transform));
             RotationsManager.instance.ChangetRotSkeet();
             playerController.shotsFired = 0;
             // Skeet also rewinds its spawn house and pigeon counters.
-            GameManager2.instance.currentSpawnHouse = 0;
-            GameManager2.instance.currentPigeonSkeet = 0;
+            GameManager.instance.currentSpawnHouse = 0;
+            GameManager.instance.currentPigeonSkeet = 0;
         }
 
-        GameManager2.instance.roundNumber = 0;
+        GameManager.instance.roundNumber = 0;
         // This must happen before the Rabbit move below, which moves to currentPosition and so
         // goes back to station 0.
-        GameManager2.instance.currentPosition = 0;
-        GameManager2.instance.playerScore = 0;
+        GameManager.instance.currentPosition = 0;
+        GameManager.instance.playerScore = 0;
         ClearHitsArray();
 
-        GameManager2.instance.ResetOtherPlayersScore();
+        GameManager.instance.ResetOtherPlayersScore();
 
         var zero = 0;
         scoreTxt.text = zero.ToString();
@@ -612,16 +612,16 @@ public class UIManager : MonoBehaviour
         continueHolder.alpha = 1;
         continueHolder.blocksRaycasts = false;
 
-        if (GameManager2.instance.isPaused)
+        if (GameManager.instance.isPaused)
         {
             pauseMenu.alpha = 0;
             pauseMenu.blocksRaycasts = false;
         }
 
-        if (GameManager2.instance.gameType == GameManager2.GameType.Rabbit)
+        if (GameManager.instance.gameType == GameManager.GameType.Rabbit)
         {
 
-            StartCoroutine(GameManager2.instance.MoveToNextPosition(GameManager2.instance.shootingPos[GameManager2.instance.currentPosition].transform));
+            StartCoroutine(GameManager.instance.MoveToNextPosition(GameManager.instance.shootingPos[GameManager.instance.currentPosition].transform));
         }
 
         // Reset can be reached from the pause menu, so time is restarted here.
@@ -633,7 +633,7 @@ public class UIManager : MonoBehaviour
         // This runs for every control type except 1.
         if (PlayerPrefs.GetInt("controlTypeInt") != 1)
         {
-            StartCoroutine(GameManager2.instance.DisableAndEnableScript());
+            StartCoroutine(GameManager.instance.DisableAndEnableScript());
         }
     }
 
@@ -659,23 +659,23 @@ public class UIManager : MonoBehaviour
 
         // The Survival pacing is reset before spawning restarts, so the new run begins at the easy
         // settings.
-        GameManager2.instance.DelayForSurvival = 4;
-        GameManager2.instance.DelayForSurvivalInit = 1.5f;
-        GameManager2.instance.ChanceForDoubleSurvival = 5;
-        GameManager2.instance.playerScore = 0;
+        GameManager.instance.DelayForSurvival = 4;
+        GameManager.instance.DelayForSurvivalInit = 1.5f;
+        GameManager.instance.ChanceForDoubleSurvival = 5;
+        GameManager.instance.playerScore = 0;
         nextShotEvent.totalMisses = 0;
 
         // Returns the last lit trap cube to white.
-        GameManager2.instance.spawnCubes[GameManager2.instance.lastActivatedTrap].GetComponent<Renderer>().material.color = Color.white;
+        GameManager.instance.spawnCubes[GameManager.instance.lastActivatedTrap].GetComponent<Renderer>().material.color = Color.white;
 
 
-        if (GameManager2.instance.isPaused)
+        if (GameManager.instance.isPaused)
         {
             pauseMenu.alpha = 0;
             pauseMenu.blocksRaycasts = false;
         }
 
-        StartCoroutine(GameManager2.instance.StartSpawningPigeonsSurvival());
+        StartCoroutine(GameManager.instance.StartSpawningPigeonsSurvival());
     }
 
     //@-------------LoadLevelsForExtras-------------@
@@ -701,13 +701,13 @@ public class UIManager : MonoBehaviour
     {
         // Sorts highest score first. List.Sort is unstable, so tied opponents may swap order
         // between calls.
-        GameManager2.instance.opponents.Sort((x, y) => y.currentScore.CompareTo(x.currentScore));
+        GameManager.instance.opponents.Sort((x, y) => y.currentScore.CompareTo(x.currentScore));
 
         // opponents must hold at least as many entries as namesUiArray, or this throws.
         for (int i = 0; i < namesUiArray.Length; i++)
         {
-            namesUiArray[i].GetComponent<Text>().text = GameManager2.instance.opponents[i].name;
-            scoreUiArray[i].GetComponent<Text>().text = GameManager2.instance.opponents[i].currentScore.ToString();
+            namesUiArray[i].GetComponent<Text>().text = GameManager.instance.opponents[i].name;
+            scoreUiArray[i].GetComponent<Text>().text = GameManager.instance.opponents[i].currentScore.ToString();
 
             // The entry named "Player" is drawn in red so the player can find their own row.
             if (namesUiArray[i].GetComponent<Text>().text == "Player") { namesUiArray[i].GetComponent<Text>().color = Color.red; }
