@@ -90,7 +90,9 @@ public static class Scenes
         // Scenery.
         Obj("Windmill", null, new Vector3(-40, 0, 60)).AddComponent<Windmil>();
         Obj("Flag", null, new Vector3(40, 0, 60)).AddComponent<simpleRotate>();
-        Obj("Target", null, new Vector3(-8, 0, 6)).AddComponent<TargetMSP>();
+        var target = Obj("Target", null, new Vector3(-8, 0, 6));
+        target.transform.rotation = Quaternion.Euler(-90, 0, 0);
+        target.AddComponent<TargetMSP>();
 
         // The player: body, gyro pivot, camera and arms.
         var player = Obj("Player", null, stations[0].position);
