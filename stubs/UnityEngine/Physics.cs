@@ -165,15 +165,16 @@ namespace UnityEngine
         {
             var colliders = Colliders();
             inside.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
-            foreach (var body in colliders.ConvertAll(c => c.GetComponent<Rigidbody>()))
+            foreach (var go in Engine.objects.ToArray())
             {
-                if (body != null && body.transform.parent == null && !body.destroyed)
+                var body = go.GetComponent<Rigidbody>();
+                if (body != null && go.activeInHierarchy && go.transform.parent == null)
                 {
                     if (body.useGravity)
                     {
                         body.velocity += gravity * dt;
                     }
-                    body.transform.position = body.transform.position + body.velocity * dt;
+                    go.transform.position = go.transform.position + body.velocity * dt;
                 }
             }
             foreach (var col in colliders)
