@@ -670,7 +670,7 @@ public class GameManager : MonoBehaviour
                 StartCoroutine(AdjustRot(30));
                 // Only Gold changes the skeet target at round 20; other levels keep their current
                 // value.
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 5 : currentPigeonSkeet;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 5 : currentPigeonSkeet;
             }
 
             if (roundNumber == 25)
@@ -678,21 +678,21 @@ public class GameManager : MonoBehaviour
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
                 StartCoroutine(AdjustRot(20));
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 4 : 1;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 4 : 1;
             }
 
             if (roundNumber == 30)
             {
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 4 : 2;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 4 : 2;
             }
 
             if (roundNumber == 35)
             {
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 3 : 0;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 3 : 0;
             }
             callBtn.gameObject.SetActive(true);
         }
@@ -784,7 +784,7 @@ public class GameManager : MonoBehaviour
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
                 StartCoroutine(AdjustRot(30));
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 5 : currentPigeonSkeet;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 5 : currentPigeonSkeet;
             }
 
             if (roundNumber == 25)
@@ -792,21 +792,21 @@ public class GameManager : MonoBehaviour
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
                 StartCoroutine(AdjustRot(20));
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 4 : 1;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 4 : 1;
             }
 
             if (roundNumber == 30)
             {
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 4 : 2;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 4 : 2;
             }
 
             if (roundNumber == 35)
             {
                 StopAllCoroutines();
                 StartCoroutine(CallPanel());
-                currentPigeonSkeet = difficultyLevel == "Gold" ? 3 : 0;
+                currentPigeonSkeet = difficultyLevel.EndsWith("Gold") ? 3 : 0;
             }
         }
 

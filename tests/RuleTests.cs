@@ -183,12 +183,17 @@ public class TournamentRules
     }
 
     [Fact]
-    public void SkeetMovesAndTurnsFurtherAndThrowsFromTheSecondHouseFromRoundEighteen()
+    public void SkeetMovesTurnsSwitchesHouseAndGoldThrowsItsOwnTargets()
     {
-        Play.Start("Skeet");
-        for (int round = 1; round <= 18; round++)
+        Play.Start("Skeet", "Gold");
+        for (int round = 1; round <= 20; round++)
         {
-            Play.CallAndMiss();
+            Play.Tap("Call");
+            if (round == 19)
+            {
+                Assert.True(Engine.sceneObjects.First(o => o.tag == "Pigion").transform.position.x > 0);
+            }
+            Host.Wait(4);
             if (round == 5)
             {
                 Assert.Equal(Play.Game.shootingPos[1].position, Play.Game.player.transform.position);
@@ -199,9 +204,7 @@ public class TournamentRules
                 Play.Tap("Continue");
             }
         }
-        Play.Tap("Call");
-        var clay = Engine.sceneObjects.First(o => o.tag == "Pigion").transform.position;
-        Assert.True(clay.x > 0);
+        Assert.Equal(5, Play.Game.currentPigeonSkeet);
     }
 
     [Fact]
