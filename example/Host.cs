@@ -47,7 +47,7 @@ public static class Host
         return true;
     }
 
-    // A finger moving over the right of the screen by (dx, dy) pixels, then lifted.
+    // A finger moving over the screen by (dx, dy) pixels, then lifted.
     public static void Swipe(float dx, float dy)
     {
         const int steps = 10;
@@ -55,8 +55,7 @@ public static class Host
         for (int i = 0; i <= steps; i++)
         {
             var moving = i < steps;
-            var at = new Vector2(Screen.width * 0.75f + delta.x * i, Screen.height / 2f + delta.y * i);
-            Input.touches = new[] { new Touch { position = at, deltaPosition = moving ? delta : Vector2.zero, phase = moving ? TouchPhase.Moved : TouchPhase.Ended } };
+            Input.touches = new[] { new Touch { deltaPosition = moving ? delta : Vector2.zero, phase = moving ? TouchPhase.Moved : TouchPhase.Ended } };
             Engine.Frame(FrameTime);
         }
         Input.touches = new Touch[0];

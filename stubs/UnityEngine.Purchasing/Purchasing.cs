@@ -8,29 +8,22 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        PurchasingUnavailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        PaymentDeclined,
-        UserCancelled
+        PaymentDeclined
     }
 
     public interface IStoreListener

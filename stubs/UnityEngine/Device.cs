@@ -13,15 +13,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public class Gyroscope
     {
-        public bool enabled { get; set; }
         public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 

@@ -315,10 +315,6 @@ namespace UnityEngine
 
         public Transform root { get { return parentField == null ? this : parentField.root; } }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         // Setting the parent keeps the world position and rotation, as in Unity.
         public Transform parent
         {

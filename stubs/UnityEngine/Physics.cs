@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force,
         Impulse
     }
 
@@ -19,7 +18,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force / mass * (mode == ForceMode.Impulse ? 1 : Time.deltaTime);
+            velocity += force / mass;
         }
     }
 
