@@ -37,12 +37,12 @@ namespace UnityEngine
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-        // The object goes at the end of the frame, after OnDisable.
+        // A game object (all the game destroys) goes at the end of the frame, after OnDisable.
         public static void Destroy(Object obj)
         {
-            if (obj != null)
+            if (obj is GameObject go && go != null)
             {
-                Engine.destroyQueue.Add(obj);
+                Engine.destroyQueue.Add(go);
             }
         }
 
