@@ -289,6 +289,7 @@ public class GameManager : MonoBehaviour
             player.transform.position = shootingPos[2].position;
             StartCoroutine(StartSpawningPigeonsSurvival());
             mspFps.WeaponList[0].bulletperClip = 5;
+            FillUIShell();
             return;
         }
         else
@@ -828,10 +829,11 @@ public class GameManager : MonoBehaviour
             int randomChance = UnityEngine.Random.Range(0, 100);
             int randomTrap = UnityEngine.Random.Range(0, trapMachines.Count);
             int randomTrapDouble = UnityEngine.Random.Range(0, trapMachinesDouble.Count);
-            // A roll at or below the chance picks a double house; otherwise a single one. The same
-            // roll is reused for lighting the cube, spawning and clearing the cube, so all three
-            // steps pick the same house.
-            if (randomChance > chanceForDoubleSurvival)
+            // A roll at or below the chance picks a double house; otherwise a single one. The pick
+            // is kept for lighting the cube, spawning and clearing the cube, so all three steps
+            // pick the same house while the chance grows.
+            bool single = randomChance > chanceForDoubleSurvival;
+            if (single)
             {
                 // The spawn cube turns red for delayForSurvivalInit seconds as a warning before
                 // the throw, and turns white again after the next delay.
@@ -842,10 +844,10 @@ public class GameManager : MonoBehaviour
                 spawnCubesDouble[randomTrapDouble].GetComponent<Renderer>().material.color = Color.red;
             }
             // Only the single-house index is stored. ResetLevelSurvival whitens spawnCubes at this
-            // index.
+            // index and every double-house cube.
             lastActivatedTrap = randomTrap;
             yield return new WaitForSeconds(delayForSurvivalInit);
-            if (randomChance > chanceForDoubleSurvival)
+            if (single)
             {
                 StartCoroutine(trapMachines[randomTrap].SpawnPigeonsSurvival(1, randomTrap));
             }
@@ -855,7 +857,7 @@ public class GameManager : MonoBehaviour
                 StartCoroutine(trapMachinesDouble[randomTrapDouble].SpawnDoublePigeonsSurvival(2, randomTrap));
             }
             yield return new WaitForSeconds(DelayForSurvival);
-            if (randomChance > chanceForDoubleSurvival)
+            if (single)
             {
                 spawnCubes[randomTrap].GetComponent<Renderer>().material.color = Color.white;
             }
@@ -948,8 +950,8 @@ public class GameManager : MonoBehaviour
         playerScoreHolder.SetActive(true);
         allScoresHolder.SetActive(true);
         pauseMenu.alpha = 0;
-        // blocksRaycasts is left true while the menu is hidden.
-        pauseMenu.blocksRaycasts = true;
+        pauseMenu.blocksRaycasts = false;
+        isPaused = false;
         if (gameType != GameType.Rabbit)
         {
             StartCoroutine(MoveToNextPosition(shootingPos[currentPosition].transform));
@@ -1026,14 +1028,17 @@ public class GameManager : MonoBehaviour
         panel_scores.SetActive(false);
         playerScoreHolder.SetActive(true);
         shellHolder.SetActive(true);
-        // Only spawnCubes is whitened; a double-house cube lit at the moment of retry keeps its
-        // red colour.
         spawnCubes[lastActivatedTrap].GetComponent<Renderer>().material.color = Color.white;
+        foreach (var cube in spawnCubesDouble)
+        {
+            cube.GetComponent<Renderer>().material.color = Color.white;
+        }
         if (isPaused)
         {
             pauseMenu.alpha = 0;
-            pauseMenu.blocksRaycasts = true;
+            pauseMenu.blocksRaycasts = false;
             Time.timeScale = 1;
+            isPaused = false;
         }
 
         StartCoroutine(StartSpawningPigeonsSurvival());

@@ -99,6 +99,7 @@ public class MSPFps : MonoBehaviour
     public UnityEngine.Renderer Arm1R;
     public UnityEngine.Renderer Arm2R;
     private float Inclin;
+    private float restFieldOfView;
     private float TBHA;
     private Quaternion initRot;
     public GameObject fracturedPigion;
@@ -209,6 +210,7 @@ public class MSPFps : MonoBehaviour
 
         MSPControl.InitControl();
         controller = GetComponent<CharacterController>();
+        restFieldOfView = PlayerCam.GetComponent<Camera>().fieldOfView;
         if (GameManager.instance.gameType == GameManager.GameType.Skeet || GameManager.instance.gameType == GameManager.GameType.Skeet2)
         {
             // Skeet modes turn the base yaw by 90 degrees so the rotations below measure from that
@@ -305,11 +307,11 @@ public class MSPFps : MonoBehaviour
         rotationX += InputX * RotateCoef * AccelerometerSensibility;
         rotationY += InputY * RotateCoef * AccelerometerSensibility;
 
-        // Pitch is clamped to plus or minus 60 here only; touch rotation has no clamp.
+        // Pitch is clamped to plus or minus 60, as in touch rotation.
         rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 
         transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, originalRotation + rotationX, 0), 0.1f);
-        PlayerCam.localRotation = Quaternion.Slerp(PlayerCam.localRotation, Quaternion.Euler(PlayerCam.localRotation.x - rotationY, 0, 0), 0.1f);
+        PlayerCam.localRotation = Quaternion.Slerp(PlayerCam.localRotation, Quaternion.Euler(-rotationY, 0, 0), 0.1f);
     }
 
     void RotatePlayer()
@@ -320,9 +322,10 @@ public class MSPFps : MonoBehaviour
 
         rotationX += InputX * RotateCoef;
         rotationY += InputY * RotateCoef;
+        rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 
         transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, originalRotation + rotationX, 0), 0.1f);
-        PlayerCam.localRotation = Quaternion.Slerp(PlayerCam.localRotation, Quaternion.Euler(PlayerCam.localRotation.x - rotationY, 0, 0), 0.1f);
+        PlayerCam.localRotation = Quaternion.Slerp(PlayerCam.localRotation, Quaternion.Euler(-rotationY, 0, 0), 0.1f);
 
     }
 
@@ -536,6 +539,8 @@ public class MSPFps : MonoBehaviour
             // The HUD eases toward its rest offset at four times the frame time, so it settles in
             // about a quarter second.
             MSPControl.HUDPosition = Vector2.Lerp(MSPControl.HUDPosition, new Vector2(GUIPosX, -GUIPosY2 + GUIPosY), Time.deltaTime * 4);
+            // The zoom eases back out; the arms' position eases back through ArmsDelay on them.
+            PlayerCam.GetComponent<Camera>().fieldOfView = Mathf.Lerp(PlayerCam.GetComponent<Camera>().fieldOfView, restFieldOfView, 0.1f);
             AxeArms.localRotation = Quaternion.Slerp(AxeArms.localRotation, Quaternion.Euler(Inclin, 0, 0), 0.1f);
             RotateCoef = 1f;
             if (MSPControl.HideCrossHair && CurrentWeapon.firearms)
@@ -669,7 +674,7 @@ public class MSP
             {
                 Window2InputSlide = t.deltaPosition * Time.smoothDeltaTime;
             }
-            else if (t.phase == TouchPhase.Stationary || t.phase == TouchPhase.Ended)
+            else if (t.phase == TouchPhase.Stationary || t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
             {
                 Window2InputSlide = Vector2.zero;
             }

@@ -34,6 +34,7 @@ public class RotatePlayer : MonoBehaviour
     void Start()
     {
         originalRot = transform.rotation.eulerAngles;
+        originalRotation = originalRot.y;
 
         // Screen.dpi is 0 when the platform cannot report it; 1.6 then stands for 160 dpi so the
         // divisions below never divide by zero.
@@ -60,7 +61,7 @@ public class RotatePlayer : MonoBehaviour
                 // rate.
                 Window2InputSlide = t.deltaPosition * Time.smoothDeltaTime;
             }
-            else if (t.phase == TouchPhase.Ended)
+            else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
             {
 
                 Window2InputSlide = Vector2.zero;
@@ -89,10 +90,9 @@ public class RotatePlayer : MonoBehaviour
          (originalRotation + rotationX),
            0.0f),
            0.1f);
-        // Pitch is applied to the camera alone while yaw turns the body; localRotation.x is a
-        // quaternion component, not an angle.
+        // Pitch is applied to the camera alone while yaw turns the body.
         PlayerCam.localRotation = Quaternion.Slerp(PlayerCam.localRotation,
-                                                  Quaternion.Euler(PlayerCam.localRotation.x - rotationY,
+                                                  Quaternion.Euler(-rotationY,
                                                   0.0f,
                                                   0.0f),
                                                   0.1f);

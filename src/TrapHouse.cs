@@ -104,14 +104,14 @@ public class TrapHouse : MonoBehaviour
 		var i = 0;
 		while (i < numberPigeons)
 		{
-			if (clayTargets.Count > 1)
+			if (clayTargets.Count >= 6)
 			{
 
 				var roundTarget = Random.Range(0, 100);
 
 				// Weighted pick over 0..99: index 0 takes 31 values (0-30), indices 1-3 take 15
 				// each, index 4 takes 10 and index 5 takes 14 (86-99), so about 31/15/15/15/10/14
-				// percent. Needs at least six entries whenever the list holds more than one.
+				// percent. A list of fewer than six entries always throws its first.
 				if (roundTarget <= 30)
 				{
 
@@ -156,9 +156,7 @@ public class TrapHouse : MonoBehaviour
 			switch (GameManager.instance.gameType)
 			{
 				case GameManager.GameType.Clay:
-					// This uses the prefab's own forward, not the launcher's, so turning the trap
-					// house does not change where this throw goes.
-					pigionClone.GetComponent<Rigidbody>().AddForce(pigeon.gameObject.transform.forward * clayTargets[randomTarget].throwForce + new Vector3(randomX, randomY, 0), ForceMode.Impulse);
+					pigionClone.GetComponent<Rigidbody>().AddForce(trapHouse.forward * clayTargets[randomTarget].throwForce + new Vector3(randomX, randomY, 0), ForceMode.Impulse);
 					break;
 				case GameManager.GameType.Rabbit:
 					pigionClone.GetComponent<Rigidbody>().AddForce(trapHouse.forward * clayTargets[randomTarget].throwForce + new Vector3(0, randomY, randomX), ForceMode.Impulse);

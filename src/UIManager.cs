@@ -616,6 +616,7 @@ public class UIManager : MonoBehaviour
         {
             pauseMenu.alpha = 0;
             pauseMenu.blocksRaycasts = false;
+            GameManager.instance.isPaused = false;
         }
 
         if (GameManager.instance.gameType == GameManager.GameType.Rabbit)
@@ -641,9 +642,10 @@ public class UIManager : MonoBehaviour
     {
         panelOpen = false;
 
-        // This stops only coroutines started on this component, such as a pending results panel.
-        // It must come before the new spawn loop is started at the end.
+        // The throws run on GameManager, or here after an earlier retry; both stop before the new
+        // spawn loop is started at the end.
         StopAllCoroutines();
+        GameManager.instance.StopCourotines();
 
         instance.ClearHitsArray();
         StartCoroutine(playerController.ReloadSurvivalForRetry());
@@ -651,6 +653,7 @@ public class UIManager : MonoBehaviour
         middlePanelFinalGame.alpha = 0;
         panel_scores.alpha = 0;
         finalPanelLoose.alpha = 0;
+        finalPanelLoose.blocksRaycasts = false;
         middlePanelFinalGame.alpha = 0;
         shootBtn.gameObject.SetActive(true);
 
@@ -667,12 +670,18 @@ public class UIManager : MonoBehaviour
 
         // Returns the last lit trap cube to white.
         GameManager.instance.spawnCubes[GameManager.instance.lastActivatedTrap].GetComponent<Renderer>().material.color = Color.white;
+        foreach (var cube in GameManager.instance.spawnCubesDouble)
+        {
+            cube.GetComponent<Renderer>().material.color = Color.white;
+        }
 
 
         if (GameManager.instance.isPaused)
         {
             pauseMenu.alpha = 0;
             pauseMenu.blocksRaycasts = false;
+            Time.timeScale = 1;
+            GameManager.instance.isPaused = false;
         }
 
         StartCoroutine(GameManager.instance.StartSpawningPigeonsSurvival());

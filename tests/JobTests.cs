@@ -34,6 +34,13 @@ public class JobTests
         Assert.True(clay.transform.position.y > start + 2);
         Assert.True(Play.Shows("Shoot"));
         Assert.False(Play.Shows("Call"));
+
+        // A house turned in the scene throws along its own forward.
+        Host.Wait(4);
+        Play.Game.trapMachines[0].trapHouse.rotation = Quaternion.Euler(0, 90, 0);
+        Play.Tap("Call");
+        var velocity = Engine.sceneObjects.First(o => o.tag == "Pigion").GetComponent<Rigidbody>().velocity;
+        Assert.True(velocity.x > System.Math.Abs(velocity.z) + 10);
     }
 
     [Fact]
@@ -59,6 +66,19 @@ public class JobTests
         Play.Tilt(10, -40);
         Host.Wait(2);
         Assert.True(arms.localPosition.y > rest + 0.02f);
+
+        // Swiping far up stops at the pitch limit instead of turning the view over.
+        var cam = Play.Find<Camera>("Camera").transform;
+        Host.Swipe(0, 1000);
+        Host.Wait(2);
+        Assert.Equal(0.5f, (cam.localRotation * Vector3.up).y, 2);
+
+        // A swipe-turned body keeps the heading it was placed at.
+        var body = new GameObject("Body");
+        body.transform.rotation = Quaternion.Euler(0, 30, 0);
+        body.AddComponent<RotatePlayer>().PlayerCam = new GameObject("BodyCam").transform;
+        Host.Wait(1);
+        Assert.Equal(30, body.transform.eulerAngles.y, 1);
     }
 
     [Fact]
@@ -145,6 +165,9 @@ public class JobTests
         Play.Tap("Retry");
         Assert.Equal(0, Play.Game.roundNumber);
         Assert.Equal(1, Time.timeScale);
+        Assert.False(Play.Game.pauseMenu.blocksRaycasts);
+        Play.Tap("Pause");
+        Assert.Equal(0, Time.timeScale);
 
         Play.Start("Skeet");
         Play.Tap("Pause");
@@ -172,6 +195,18 @@ public class JobTests
         Assert.True(Play.Logged("Ad: interstitial shown"));
         Host.Wait(10);
         Assert.Empty(Host.Clays());
+        Play.Tap("Retry");
+        Assert.False(UIManager.instance.finalPanelLoose.blocksRaycasts);
+
+        // Retry from the pause menu starts the run again, with one throw at a time.
+        Play.Start("Survival");
+        Host.Wait(6);
+        Play.Tap("Pause");
+        Play.Tap("Retry");
+        Assert.Equal(1, Time.timeScale);
+        int thrown = GameManager.pigeonCount;
+        Host.Wait(6);
+        Assert.Equal(1, GameManager.pigeonCount - thrown);
     }
 
     [Fact]
