@@ -52,7 +52,7 @@ public class MSPFps : MonoBehaviour
         public float bulletinMagasine; //bullet per clip initialized
 
         [System.NonSerialized]
-        public Vector3 AimPosition = new Vector3 { x = -0.1615f, y = -0.044f, z = -0.45f }; //position de visée par arme
+        public Vector3 AimPosition = new Vector3(-0.1615f, -0.044f, -0.45f); //position de visée par arme
 
         public float AimAngle = 358.5694f;
     }
@@ -245,8 +245,7 @@ public class MSPFps : MonoBehaviour
     //support touch and swipe
     public void ChangeRotation(int rot)
     {
-        Vector3 euler;
-        euler = transform.rotation.eulerAngles;
+        Vector3 euler = transform.rotation.eulerAngles;
         euler.y -= rot;
         transform.eulerAngles = euler;
     }
@@ -422,9 +421,9 @@ public class MSPFps : MonoBehaviour
                     // Each offset is added twice, so the real spread radius is twice
                     // shotOffsetMax. The HUD y offset is subtracted because screen y grows upward
                     // while HUD y grows downward.
-                    Ray RAY = PlayerCam.GetComponent<Camera>().ScreenPointToRay(new Vector3(MSPControl.HalfScreen.x + vec.x + MSPControl.HUDPosition.x + vec.x, MSPControl.HalfScreen.y + vec.y - MSPControl.HUDPosition.y + vec.y, 0));
+                    Ray ray = PlayerCam.GetComponent<Camera>().ScreenPointToRay(new Vector3(MSPControl.HalfScreen.x + vec.x + MSPControl.HUDPosition.x + vec.x, MSPControl.HalfScreen.y + vec.y - MSPControl.HUDPosition.y + vec.y, 0));
 
-                    if (Physics.Raycast(RAY.origin, RAY.direction, out hit, 1000f))
+                    if (Physics.Raycast(ray.origin, ray.direction, out hit, 1000f))
                     {
                         if (hit.collider.tag == "Pigion")
                         {

@@ -70,10 +70,10 @@ public class RotatePlayer : MonoBehaviour
         }
 
 
-        RotatePlayer_();
+        Rotate();
     }
 
-    void RotatePlayer_()
+    void Rotate()
     {
         // For example, a slide of 1 with Sensitivity 1.5 at DPI 1.6 gives 1 × 2000 × 1.5 × 0.01 /
         // 1.6 = 18.75 degrees of yaw.

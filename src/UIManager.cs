@@ -599,8 +599,7 @@ public class UIManager : MonoBehaviour
 
         GameManager.instance.ResetOtherPlayersScore();
 
-        var zero = 0;
-        scoreTxt.text = zero.ToString();
+        scoreTxt.text = 0.ToString();
 
         panel_scores.alpha = 0;
         middlePanelFinalGame.alpha = 0;
@@ -647,7 +646,7 @@ public class UIManager : MonoBehaviour
         StopAllCoroutines();
         GameManager.instance.StopCourotines();
 
-        instance.ClearHitsArray();
+        ClearHitsArray();
         StartCoroutine(playerController.ReloadSurvivalForRetry());
         crossHairPanel.alpha = 1;
         middlePanelFinalGame.alpha = 0;
@@ -657,8 +656,7 @@ public class UIManager : MonoBehaviour
         middlePanelFinalGame.alpha = 0;
         shootBtn.gameObject.SetActive(true);
 
-        var zero = 0;
-        instance.scoreTxt.text = zero.ToString();
+        scoreTxt.text = 0.ToString();
 
         // The Survival pacing is reset before spawning restarts, so the new run begins at the easy
         // settings.
